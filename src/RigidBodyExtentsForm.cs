@@ -497,6 +497,21 @@ namespace Viewer
             FillRigidBodyListBox();
 		}
 
+        /// <summary>
+        /// Lists every body in backend order, so the list index is the body index. Nothing is
+        /// selected afterwards.
+        /// </summary>
+        private unsafe void FillRigidBodyListBox()
+        {
+            uint index;
+            uint count = Module1.MIF_MIFManager_GetNumRodRigidBodies(Module1.GetMIFManagerFromBackend(backend));
+            RigidBodyListBox.Items.Clear();
+            for (index = 0; index < count; index++)
+            {
+                RigidBodyListBox.Items.Add("Rigid Body " + index);
+            }
+        }
+
         private unsafe void CollidesCheckBox_CheckedChanged(object sender, System.EventArgs e)
         {
             if (currentRigidBody != -1)

@@ -106,6 +106,16 @@ namespace Viewer
 		}
 		#endregion
 
+		private unsafe void ViewRigidBodiesForm_Load(object sender, System.EventArgs e)
+		{
+			int index;
+			int count = (int) Module1.MIF_MIFManager_GetNumRodRigidBodies(Module1.GetMIFManagerFromBackend(backend));
+			for (index = 0; index < count; index++)
+			{
+				RigidBodyListBox.Items.Add("Rigid Body " + index, Module1.Viewer_IsRigidBodyShown(backend, index));
+			}
+		}
+
 		private void CheckAll_Click(object sender, System.EventArgs e)
 		{
 			int index;
