@@ -100,9 +100,9 @@ namespace Viewer
                 // Sphere, CapsuleX, CapsuleY, CapsuleZ). Any other value makes this assignment
                 // throw.
                 ShapeCombo.SelectedIndex = rigidBody->shape;
-                // NumericUpDown throws when Value falls outside Minimum..Maximum. The extents,
-                // mass, friction and restitution controls keep the default range of 0 to 100, and
-                // position adjustment allows -100 to 100.
+                // NumericUpDown throws when Value falls outside Minimum..Maximum. The extents and
+                // mass controls go from 0 up to decimal.MaxValue, friction and restitution keep the
+                // default range of 0 to 100, and position adjustment allows -100 to 100.
                 ExtentsXUpDown.Value = Convert.ToDecimal(rigidBody->halfextents.x); 
                 ExtentsYUpDown.Value = Convert.ToDecimal(rigidBody->halfextents.y);
                 ExtentsZUpDown.Value = Convert.ToDecimal(rigidBody->halfextents.z);
@@ -228,6 +228,11 @@ namespace Viewer
             0,
             131072});
             this.ExtentsXUpDown.Location = new System.Drawing.Point(289, 80);
+            this.ExtentsXUpDown.Maximum = new decimal(new int[] {
+            -1,
+            -1,
+            -1,
+            0});
             this.ExtentsXUpDown.Name = "ExtentsXUpDown";
             this.ExtentsXUpDown.Size = new System.Drawing.Size(90, 20);
             this.ExtentsXUpDown.TabIndex = 1;
@@ -243,6 +248,11 @@ namespace Viewer
             0,
             131072});
             this.ExtentsYUpDown.Location = new System.Drawing.Point(289, 106);
+            this.ExtentsYUpDown.Maximum = new decimal(new int[] {
+            -1,
+            -1,
+            -1,
+            0});
             this.ExtentsYUpDown.Name = "ExtentsYUpDown";
             this.ExtentsYUpDown.Size = new System.Drawing.Size(90, 20);
             this.ExtentsYUpDown.TabIndex = 2;
@@ -258,6 +268,11 @@ namespace Viewer
             0,
             131072});
             this.ExtentsZUpDown.Location = new System.Drawing.Point(289, 132);
+            this.ExtentsZUpDown.Maximum = new decimal(new int[] {
+            -1,
+            -1,
+            -1,
+            0});
             this.ExtentsZUpDown.Name = "ExtentsZUpDown";
             this.ExtentsZUpDown.Size = new System.Drawing.Size(90, 20);
             this.ExtentsZUpDown.TabIndex = 3;
@@ -398,6 +413,11 @@ namespace Viewer
             0,
             131072});
             this.MassUpDown.Location = new System.Drawing.Point(289, 227);
+            this.MassUpDown.Maximum = new decimal(new int[] {
+            -1,
+            -1,
+            -1,
+            0});
             this.MassUpDown.Name = "MassUpDown";
             this.MassUpDown.Size = new System.Drawing.Size(90, 20);
             this.MassUpDown.TabIndex = 26;

@@ -128,7 +128,7 @@ namespace Viewer
 				}
 		
 				// draw the current frame marquee over the index label
-				int sliderClientX = barRect.Width * currentFrame / (numFrames - 1);
+				int sliderClientX = barRect.Width * currentFrame / Math.Max(numFrames - 1, 1);
 				int barX = barRect.Left + sliderClientX;
 				e.Graphics.FillRectangle(fillBrush, barX - 4, barRect.Top, 8, barRect.Height);
 				e.Graphics.DrawRectangle(pen, barX - 4, barRect.Top, 8, barRect.Height);
@@ -144,9 +144,9 @@ namespace Viewer
 				int inc = (int)System.Math.Ceiling((((double)frequency)/10));
 				int i = 0;
 				int j;
-				for (j = 0; j < numFrames / inc; j++)
+				for (j = 0; j <= (numFrames - 1) / inc; j++)
 				{
-					int clientX = barRect.Width * i / (numFrames - 1);
+					int clientX = barRect.Width * i / Math.Max(numFrames - 1, 1);
 					int x = barRect.Left + clientX;
 					int tickSize = barRect.Height;
 					int mod = (i % frequency);
@@ -184,6 +184,12 @@ namespace Viewer
 					e.Graphics.FillRectangle(callbackBrush, callbackRect);
 					e.Graphics.DrawRectangle(pen, callbackRect);
 				}
+				drawFormat.Dispose();
+				drawFormatVert.Dispose();
+				blackBrush.Dispose();
+				callbackBrush.Dispose();
+				pen.Dispose();
+				fillBrush.Dispose();
 			}
 		}
 		
@@ -198,7 +204,7 @@ namespace Viewer
 			Rectangle clientRect = ClientRectangle;
 			int adjustedEdgePadding = edgePadding;
 			int adjustedClientWidth =clientRect.Width - (adjustedEdgePadding << 1);
-			int clientX = currentFrame * adjustedClientWidth / (numFrames - 1) + adjustedEdgePadding;
+			int clientX = currentFrame * adjustedClientWidth / Math.Max(numFrames - 1, 1) + adjustedEdgePadding;
 			tmp.X = clientX - adjustedEdgePadding;
 			tmp.Y = clientRect.Top;
 			tmp.Width = edgePadding << 1;
@@ -283,7 +289,7 @@ namespace Viewer
 			int adjustedEdgePadding = edgePadding;
 			// Inverse of the drag mapping: width 260, 11 frames, frame 5 gives 200*5/10 + 30 =
 			// 130.
-			int clientX = (clientRect.Width - (adjustedEdgePadding << 1)) * frame / (numFrames - 1) + clientRect.Left;
+			int clientX = (clientRect.Width - (adjustedEdgePadding << 1)) * frame / Math.Max(numFrames - 1, 1) + clientRect.Left;
 			return edgePadding + clientX;
 		}
 

@@ -15,7 +15,7 @@ namespace Viewer.Tests
 			"frames 11\n" +
 			"callback 3\n" +
 			"# parent fuse shape hx hy hz posadj mass friction restitution collides fallsound\n" +
-			"body -1 0 0 1 2 3 0.5 10 0.5 0.25 1 0\n" +
+			"body -1 0 0 150 2 3 0.5 250 0.5 0.25 1 0\n" +
 			"body 0 0 1 0.5 0.5 0.5 -1 2 0.3 0.1 1 1\n" +
 			"body 1 7 2 0.25 1 0.25 0 3 0.2 0.2 0 0\n" +
 			"body 0 7 3 0.75 0.75 2 1.5 4 0.1 0.3 1 0\n";
@@ -132,6 +132,23 @@ namespace Viewer.Tests
 				Assert.Equal(0, bar.CurrentFrame);
 			}
 		}
+
+		[Fact]
+		public void OneFrameBarPaintsAndTakesPress()
+		{
+			using (KeyFrameBar bar = new KeyFrameBar())
+			using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(260, 60))
+			using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+			{
+				bar.OnFrameChanged = delegate { };
+				bar.Size = bitmap.Size;
+				bar.NumFrames = 1;
+				bar.PaintHandler(bar, new PaintEventArgs(graphics, bar.ClientRectangle));
+				bar.MouseDownHandler(bar, new MouseEventArgs(MouseButtons.Left, 1, 30, 10, 0));
+				bar.MouseMoveHandler(bar, new MouseEventArgs(MouseButtons.Left, 0, 130, 10, 0));
+				Assert.Equal(0, bar.CurrentFrame);
+			}
+		}
 	}
 
 	public unsafe class ViewRigidBodiesTests
@@ -199,7 +216,7 @@ namespace Viewer.Tests
 				form.SelectRigidBody(0);
 				Assert.Equal(0, Model.Body(backend, 1)->showrod);
 				Assert.Equal(1, Model.Body(backend, 0)->showrod);
-				Assert.Equal(10m, editors[4].Value);
+				Assert.Equal(new[] { 150m, 250m }, new[] { editors[0].Value, editors[4].Value });
 			}
 		}
 
