@@ -75,11 +75,10 @@ namespace Viewer
 			{
 				Rectangle clientRect = ClientRectangle;
 				int adjustedX = draggingOffset.X + e.X;
-				int adjustedEdgePadding = edgePadding;
-				int adjustedClientWidth = clientRect.Width - (adjustedEdgePadding << 1);
+				int adjustedClientWidth = clientRect.Width - (edgePadding << 1);
 				// Maps x across the inset bar, truncating: width 260, padding 30, 11 frames, x 130
 				// gives 10*100/200 = 5. The setter clamps positions beyond either end.
-				CurrentFrame = (numFrames - 1) * (adjustedX - adjustedEdgePadding) / adjustedClientWidth;
+				CurrentFrame = (numFrames - 1) * (adjustedX - edgePadding) / adjustedClientWidth;
 			}
 		}
 		
@@ -100,15 +99,14 @@ namespace Viewer
 				Rectangle clientRect = ClientRectangle;
 				Rectangle barRect = new Rectangle();
 				barRect.X = clientRect.X + edgePadding;
-				int clientRectHeight2 = clientRect.Height / 2;
-				barRect.Y = clientRect.Y + clientRectHeight2;
+				barRect.Y = clientRect.Y + clientRect.Height / 2;
 				barRect.Width = clientRect.Width - (edgePadding << 1);
 				barRect.Height = clientRect.Height / 2;
 				Pen pen = new Pen(Color.DarkGray, 1.0f);
 				Brush fillBrush = new SolidBrush(Color.LightSteelBlue);
 				
-				double barWidth = (double) barRect.Width;
-				double frameWidth = barWidth / ((double) (numFrames - 1));
+				double barWidth = barRect.Width;
+				double frameWidth = barWidth / (numFrames - 1);
 				
 				// determine the frame label frequency
 				int frequency = 1;
@@ -141,7 +139,7 @@ namespace Viewer
 				
 			
 				// draw the index labels
-				int inc = (int)System.Math.Ceiling((((double)frequency)/10));
+				int inc = (int) Math.Ceiling(frequency / 10.0);
 				int i = 0;
 				int j;
 				for (j = 0; j <= (numFrames - 1) / inc; j++)
@@ -160,10 +158,10 @@ namespace Viewer
 					if (mod == 0)
 					{
 						String frameString = i.ToString();
-						int frameStringDepth = barRect.Height / 2;;
+						int frameStringDepth = barRect.Height / 2;
 						e.Graphics.DrawString(frameString, Font, blackBrush, x, barRect.Top + frameStringDepth, drawFormat);
 					}
-					i = (i + inc);
+					i += inc;
 				}
 				e.Graphics.DrawLine(pen, GetClientXFromFrame(0), barRect.Top, GetClientXFromFrame(numFrames - 1), barRect.Top);
 				
@@ -202,10 +200,9 @@ namespace Viewer
 		{
 			RectangleF tmp = new RectangleF();
 			Rectangle clientRect = ClientRectangle;
-			int adjustedEdgePadding = edgePadding;
-			int adjustedClientWidth =clientRect.Width - (adjustedEdgePadding << 1);
-			int clientX = currentFrame * adjustedClientWidth / Math.Max(numFrames - 1, 1) + adjustedEdgePadding;
-			tmp.X = clientX - adjustedEdgePadding;
+			int adjustedClientWidth = clientRect.Width - (edgePadding << 1);
+			int clientX = currentFrame * adjustedClientWidth / Math.Max(numFrames - 1, 1) + edgePadding;
+			tmp.X = clientX - edgePadding;
 			tmp.Y = clientRect.Top;
 			tmp.Width = edgePadding << 1;
 			tmp.Height = clientRect.Height / 2;
@@ -241,10 +238,9 @@ namespace Viewer
 				{
 					currentFrame = value;
 					// Clamps to 0..numFrames-1; with no frames the result is 0.
-					int adjustedElementCount = numFrames;
-					if (value >= adjustedElementCount)
+					if (value >= numFrames)
 					{
-						currentFrame = adjustedElementCount - 1;
+						currentFrame = numFrames - 1;
 					}
 					if (currentFrame < 0)
 					{
@@ -277,19 +273,17 @@ namespace Viewer
 		private int GetFrameFromClientX(int x)
 		{
 			Rectangle clientRect = ClientRectangle;
-			int adjustedEdgePadding = edgePadding;
-			int adjustedClientWidth =clientRect.Width - (adjustedEdgePadding << 1);
-			return (numFrames - 1) * (x - adjustedEdgePadding)/ adjustedClientWidth;
+			int adjustedClientWidth = clientRect.Width - (edgePadding << 1);
+			return (numFrames - 1) * (x - edgePadding) / adjustedClientWidth;
 		}
 		
 		
 		private int GetClientXFromFrame(int frame)
 		{
 			Rectangle clientRect = ClientRectangle;
-			int adjustedEdgePadding = edgePadding;
 			// Inverse of the drag mapping: width 260, 11 frames, frame 5 gives 200*5/10 + 30 =
 			// 130.
-			int clientX = (clientRect.Width - (adjustedEdgePadding << 1)) * frame / Math.Max(numFrames - 1, 1) + clientRect.Left;
+			int clientX = (clientRect.Width - (edgePadding << 1)) * frame / Math.Max(numFrames - 1, 1) + clientRect.Left;
 			return edgePadding + clientX;
 		}
 
