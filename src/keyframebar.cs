@@ -57,8 +57,8 @@ namespace Viewer
 					// jumping to the cursor when a drag starts; only X is used while dragging.
 					float sliderMidpointX = sliderRect.X + sliderRect.Width * 0.5f;
 					draggingOffset.X = (int) (sliderMidpointX - e.X);
-					float sliderMidpointY = sliderRect.Y;
-					draggingOffset.Y = (int) (sliderMidpointY - e.Y);
+					float sliderTop = sliderRect.Y;
+					draggingOffset.Y = (int) (sliderTop - e.Y);
 				}
 			}
 		}
@@ -110,12 +110,12 @@ namespace Viewer
 				
 				// determine the frame label frequency
 				int frequency = 1;
-				int iii;
+				int step;
 				// Label spacing grows 1, 5, 10, 50, 100 and so on until labels sit at least 40 px
 				// apart; at 3 px per frame it stops at 50.
-				for (iii = 0; frequency * frameWidth < 40.0; iii++)
+				for (step = 0; frequency * frameWidth < 40.0; step++)
 				{
-					if ((iii % 2) == 0)
+					if ((step % 2) == 0)
 					{
 						frequency *= 5;
 					}
@@ -198,15 +198,15 @@ namespace Viewer
 		/// </summary>
 		protected RectangleF GetSliderRect()
 		{
-			RectangleF tmp = new RectangleF();
+			RectangleF sliderRect = new RectangleF();
 			Rectangle clientRect = ClientRectangle;
 			int adjustedClientWidth = clientRect.Width - (edgePadding << 1);
 			int clientX = currentFrame * adjustedClientWidth / Math.Max(numFrames - 1, 1) + edgePadding;
-			tmp.X = clientX - edgePadding;
-			tmp.Y = clientRect.Top;
-			tmp.Width = edgePadding << 1;
-			tmp.Height = clientRect.Height / 2;
-			return tmp;
+			sliderRect.X = clientX - edgePadding;
+			sliderRect.Y = clientRect.Top;
+			sliderRect.Width = edgePadding << 1;
+			sliderRect.Height = clientRect.Height / 2;
+			return sliderRect;
 		}
 		
 		public int NumFrames
