@@ -139,10 +139,10 @@ namespace Viewer
 			unsafe {
 				// ItemCheck fires before the item's state changes, so the new state comes from
 				// NewValue; Indeterminate counts as shown.
-				Byte doShow = (e.NewValue == System.Windows.Forms.CheckState.Unchecked) ? (byte)0 : (byte)1;
+				bool doShow = e.NewValue != System.Windows.Forms.CheckState.Unchecked;
 				// The list index is passed as the body index, so items must be listed in backend
 				// order.
-				Module1.aum(backend, e.Index, doShow != 0);
+				Module1.aum(backend, e.Index, doShow);
 			} // unsafe
 		}
 		
