@@ -126,8 +126,7 @@ namespace Viewer
 				}
 		
 				// draw the current frame marquee over the index label
-				int sliderClientX = barRect.Width * currentFrame / Math.Max(numFrames - 1, 1);
-				int barX = barRect.Left + sliderClientX;
+				int barX = GetClientXFromFrame(currentFrame);
 				e.Graphics.FillRectangle(fillBrush, barX - 4, barRect.Top, 8, barRect.Height);
 				e.Graphics.DrawRectangle(pen, barX - 4, barRect.Top, 8, barRect.Height);
 
@@ -144,8 +143,7 @@ namespace Viewer
 				int j;
 				for (j = 0; j <= (numFrames - 1) / inc; j++)
 				{
-					int clientX = barRect.Width * i / Math.Max(numFrames - 1, 1);
-					int x = barRect.Left + clientX;
+					int x = GetClientXFromFrame(i);
 					int tickSize = barRect.Height;
 					int mod = (i % frequency);
 					if (mod != 0)
@@ -200,8 +198,7 @@ namespace Viewer
 		{
 			RectangleF sliderRect = new RectangleF();
 			Rectangle clientRect = ClientRectangle;
-			int adjustedClientWidth = clientRect.Width - (edgePadding << 1);
-			int clientX = currentFrame * adjustedClientWidth / Math.Max(numFrames - 1, 1) + edgePadding;
+			int clientX = GetClientXFromFrame(currentFrame);
 			sliderRect.X = clientX - edgePadding;
 			sliderRect.Y = clientRect.Top;
 			sliderRect.Width = edgePadding << 1;
